@@ -1,0 +1,49 @@
+using UnityEngine;
+using Vuforia;
+
+public class Sddasdas : MonoBehaviour {
+
+    public static Sddasdas sddasdas;
+    public Canvas canvas;
+    public Canvas m_canvas;
+    public GameObject Return;
+    public bool IsZoom;
+	// Use this for initialization
+	void Start () {
+
+        canvas.renderMode = RenderMode.WorldSpace;
+        sddasdas = this;
+	}
+
+    public void ChangeScreen()
+    {
+        if (IsZoom == true)
+        {
+            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+        }
+        else
+        {
+            canvas.renderMode = RenderMode.WorldSpace;
+
+        }
+    }
+    public void Close()
+    {
+        canvas.GetComponent<Canvas>().enabled = false;
+
+        m_canvas.enabled = true;
+
+        Return.SetActive(true);
+
+        CloudRecoBehaviour mrb = FindObjectOfType(typeof(CloudRecoBehaviour)) as CloudRecoBehaviour;
+        mrb.CloudRecoEnabled = true;
+        AVProvideoControl.control._mediaPlayer.Control.CloseVideo();
+        AVProvideoControl.control._mediaDisplay.color = new Color(0, 0, 0, 0);
+        AVProvideoControl.control._mediaDisplay.enabled = false;
+    }
+    public void Returning()
+    {
+        Application.LoadLevel(1);
+        Screen.orientation = ScreenOrientation.Portrait;
+    }
+}
