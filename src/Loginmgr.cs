@@ -9,7 +9,7 @@ public class Loginmgr : MonoBehaviour {
     bool isvcode;
     public float TotalTime = 90f;
 
-    private string url = "http://www.baidu.com";
+    public string url = "http://www.demo-site.example/";
 	
 	// Update is called once per frame
 	void Update () {

@@ -207,7 +207,7 @@ public class SMSLogin : MonoBehaviour
 			Utility.WriteFile(Application.persistentDataPath, "AuthInfo.dat", shareSDK.GetAuthInfo(PlatformType.WeChat).toJson());
 			Utility.MakeToast ("微信用户:" + shareSDK.GetAuthInfo (PlatformType.WeChat) ["userName"] + "\n授权成功!");
 			this.userPlatform = PlatformType.WeChat;
-				HTTPRequest request = new HTTPRequest(new Uri("http://192.168.199.167/appserver/index.php/api/user/wx_login"),
+				HTTPRequest request = new HTTPRequest(new Uri(url + "api/user/wx_login"),
 					HTTPMethods.Post, OnUserInfoRequestFinished);
 				request.AddField ("userGender",shareSDK.GetAuthInfo (PlatformType.WeChat) ["userGender"].ToString ());
 				request.AddField ("userName", shareSDK.GetAuthInfo (PlatformType.WeChat) ["userName"].ToString ());

@@ -42,7 +42,7 @@ public class photoMgr : MonoBehaviour
     public Button ChangePassword;
     public Button LogOut;
 
-    string URL = "http://www.demo-site.example/Static/images/header.jpg";
+    public string URL = "http://www.demo-site.example/Static/images/header.jpg";
 
     void Awake()
     {
