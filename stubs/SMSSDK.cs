@@ -7,9 +7,9 @@ using UnityEngine;
 
 namespace cn.SMSSDK.Unity
 {
-    public enum CodeType { TextCode, VoiceCode }
+    public enum CodeType { TextCode }
 
-    public enum ActionType { GetCode = 1, CommitCode = 2 }
+    public enum ActionType { CommitCode = 2 }
 
     public interface SMSSDKHandler
     {

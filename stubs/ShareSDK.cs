@@ -9,7 +9,7 @@ namespace cn.sharesdk.unity3d
 {
     public enum PlatformType { SMS = 3, WeChat = 22 }
 
-    public enum ResponseState { Begin, Success, Fail, Cancel }
+    public enum ResponseState { Success, Fail, Cancel }
 
     public class ShareSDK : MonoBehaviour
     {

@@ -109,7 +109,7 @@ namespace UnityEngine
         public Vector2 sizeDelta;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour
     {
@@ -168,7 +168,7 @@ namespace UnityEngine
         public override string ToString() => $"texture {width}x{height}";
     }
 
-    public enum TextureFormat { ARGB32, RGBA32, RGB24 }
+    public enum TextureFormat { ARGB32 }
 
     public class Texture2D : Texture
     {
