@@ -340,7 +340,7 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            Console.WriteLine($"[Java] {javaName}.{methodName}({string.Join(", ", args)})");
+            Call(methodName, args);
             return Result<T>($"{javaName}.{methodName}()");
         }
 
