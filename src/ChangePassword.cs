@@ -35,6 +35,11 @@ public class ChangePassword : MonoBehaviour {
     }
     void OnChangePasswordRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
 
         JsonData data = JsonMapper.ToObject(response.DataAsText);

@@ -9,7 +9,7 @@ public class Loginmgr : MonoBehaviour {
     bool isvcode;
     public float TotalTime = 90f;
 
-    public string url = "http://www.demo-site.example/";
+    public string url = "https://www.demo-site.example/";
 	
 	// Update is called once per frame
 	void Update () {
@@ -47,6 +47,11 @@ public class Loginmgr : MonoBehaviour {
 
     void OnSignupRequestFinished(HTTPRequest request, HTTPResponse response) {      
 
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
         try
         {
@@ -59,7 +64,7 @@ public class Loginmgr : MonoBehaviour {
         }
         catch (Exception e)
         {
-
+            Utility.MakeToast(e.Message);
         }
 
         
@@ -79,6 +84,11 @@ public class Loginmgr : MonoBehaviour {
     void OnLoginRequestFinished(HTTPRequest request, HTTPResponse response)
     {
 
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
         try
         {
@@ -92,7 +102,7 @@ public class Loginmgr : MonoBehaviour {
         }
         catch (Exception e)
         {
-
+            Utility.MakeToast(e.Message);
         }
     }
 
@@ -111,6 +121,11 @@ public class Loginmgr : MonoBehaviour {
     void OnVcodeRequestFinished(HTTPRequest request, HTTPResponse response)
     {
 
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
         JsonData data = JsonMapper.ToObject(response.DataAsText);
         if ((int)data["code"] == 0)

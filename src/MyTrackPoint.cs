@@ -61,6 +61,7 @@ public class MyTrackPoint : MonoBehaviour
         Debug.Log("发现物体");
         mIsVisible = true;
         mIsTouKa = true;
+        AVProvideoControl.control._mediaPlayer.Events.RemoveListener(OnVideoEvent);
         AVProvideoControl.control._mediaPlayer.Events.AddListener(OnVideoEvent);
     }
 

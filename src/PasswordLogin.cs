@@ -70,6 +70,10 @@ public class PasswordLogin : MonoBehaviour {
 
 	//获取表单
 	private void OnLoginRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log(response.DataAsText);
 		JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 		if ((int)playerInfo ["code"] == 200) {

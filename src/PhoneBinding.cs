@@ -66,6 +66,10 @@ public class PhoneBinding : MonoBehaviour {
 	}
 
 	private void OnVcodeRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log(response.DataAsText);
 		JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 		if ((int)playerInfo ["code"] == 200) {
@@ -97,6 +101,10 @@ public class PhoneBinding : MonoBehaviour {
 	}
 
 	private void OnChangePasswordRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log(response.DataAsText);
 		JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 		if ((int)playerInfo ["code"] == 200) {

@@ -55,6 +55,7 @@ public class QRCode : MonoBehaviour {
     }
     public void Returnning()
     {
+        webCamTexture.Stop();
         SceneManager.LoadScene(2);
         Screen.orientation = ScreenOrientation.Landscape;
     }

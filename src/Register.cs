@@ -75,6 +75,10 @@ public class Register : MonoBehaviour {
 	}
 
 	private void OnVcodeRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log(response.DataAsText);
 		JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 		if ((int)playerInfo ["code"] == 200) {
@@ -105,6 +109,10 @@ public class Register : MonoBehaviour {
 
 	///获取表单
 	private void OnRegisterRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log(response.DataAsText);
 		JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 		if ((int)playerInfo ["code"] == 200) {

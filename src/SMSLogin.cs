@@ -42,7 +42,7 @@ public class SMSLogin : MonoBehaviour
 
     public static SMSLogin sMSLogin;
 
-    public string url = "http://www.demo-site.example/";
+    public string url = "https://www.demo-site.example/";
     /// 读秒总时长
     float TotalTime = 60f;
     // Use this for initialization
@@ -133,6 +133,11 @@ public class SMSLogin : MonoBehaviour
 
     private void OnVcodeRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
         JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
         if ((int)playerInfo["code"] == 200)
@@ -166,6 +171,11 @@ public class SMSLogin : MonoBehaviour
 
     private void OnLoginRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            Utility.MakeToast("网络连接失败!");
+            return;
+        }
         Debug.Log(response.DataAsText);
         JsonData playerInfo = JsonMapper.ToObject(response.DataAsText);
 
@@ -239,6 +249,10 @@ public class SMSLogin : MonoBehaviour
 	/// 获取用户基本信息完成
 	/// </summary>
 	private void OnUserInfoRequestFinished(HTTPRequest request, HTTPResponse response) {
+		if (response == null) {
+			Utility.MakeToast ("网络连接失败!");
+			return;
+		}
 		Debug.Log (response.DataAsText);
 		UserInfo.text = response.DataAsText;
 		JsonData playerInfo = JsonMapper.ToObject (response.DataAsText);

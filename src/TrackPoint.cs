@@ -58,6 +58,7 @@ public class TrackPoint : MonoBehaviour
         Debug.Log("发现物体");
         mIsVisible = true;
         mIsTouKa = true;
+        AVProvideoControl.control._mediaPlayer.Events.RemoveListener(OnVideoEvent);
         AVProvideoControl.control._mediaPlayer.Events.AddListener(OnVideoEvent);
     }
 
@@ -158,6 +159,7 @@ public class TrackPoint : MonoBehaviour
     }
     public void Closing()
     {
+        mIsTouKa = false;
         canvas.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
         Canvas.SetActive(true);
         Close.SetActive(false);

@@ -99,7 +99,7 @@ public class photoMgr : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             Texture2D tex = www.texture;
             // 显示图片

@@ -1,8 +1,9 @@
 // A working replacement of the BestHTTP plug-in: real HTTP through one shared HttpClient, which keeps cookies.
-// Fields are sent as a form; Send calls back before it returns, with a null response when the connection failed.
+// Fields are sent as a form; Send calls back before it returns, with a null response when the connection failed or timed out.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading.Tasks;
 
 namespace BestHTTP
 {
@@ -36,7 +37,7 @@ namespace BestHTTP
             {
                 response = new HTTPResponse(client.Send(message).Content.ReadAsStringAsync().Result);
             }
-            catch (HttpRequestException)
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
             {
             }
             callback(this, response);

@@ -20,6 +20,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0, T1, T2>> calls = new List<UnityAction<T0, T1, T2>>();
         public void AddListener(UnityAction<T0, T1, T2> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => calls.Remove(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var call in calls.ToArray()) call(arg0, arg1, arg2); }
     }
 }

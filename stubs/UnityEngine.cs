@@ -214,7 +214,9 @@ namespace UnityEngine
 
         public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Camera" } };
 
-        public void Play() => playing = true;
+        public void Play() { playing = true; Console.WriteLine("[Camera] on"); }
+
+        public void Stop() { playing = false; Console.WriteLine("[Camera] off"); }
 
         public Color32[] GetPixels32()
         {

@@ -32,7 +32,9 @@ public class AppTests : Play
         Assert.Equal(RenderMode.ScreenSpaceOverlay, VideoCanvas.renderMode);
         Assert.True(Find("Close").activeSelf);
 
-        Run("call Closing");
+        Run("call Closing", "wait 0.1");
+        Assert.Equal(RenderMode.WorldSpace, VideoCanvas.renderMode);
+        Assert.False(Find("Close").activeSelf);
         Assert.Equal("closed", Video);
         Assert.False(Display.enabled);
         Assert.Equal(new Color(0, 0, 0, 0), Display.color);
@@ -104,7 +106,7 @@ public class AppTests : Play
         Assert.Contains("hello", plain);
         Assert.DoesNotContain("[OpenURL]", plain);
 
-        Run("click Return");
+        Assert.Contains("[Camera] off", Run("click Return"));
         Assert.Equal(2, SceneManager.current);
         Assert.Equal(ScreenOrientation.Landscape, Screen.orientation);
     }

@@ -58,7 +58,7 @@ public abstract class Play
         Run($"type verify {Code(sent, phone)}", $"type Password {password}", $"type Password1 {password}", "click LoginButton");
     }
 
-    static int FreePort()
+    protected static int FreePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
