@@ -132,12 +132,13 @@ public class AccountTests : Play
     public void EveryAccountCallSaysSoWhenTheServerCannotBeReached()
     {
         Scenes.server = $"http://127.0.0.1:{FreePort()}/";
+        Run("wechat Tom m wx-tom icon.png tok");
         foreach (var (scene, touch) in new[] {
             (3, "click Getcode"), (3, "click Login"), (3, "click WechatLoginButton"), (4, "click Getcode"), (4, "click LoginButton"),
             (5, "click LoginButton"), (8, "click Change"), (9, "click Getcode"), (9, "click Bindingbutton"),
             (1, "call getvcode 1"), (1, "call OnSignup a b c"), (1, "call OnLogin a b") })
         {
-            Assert.Contains("网络连接失败!", Run("wechat Tom m wx-tom icon.png tok", $"scene {scene}", touch));
+            Assert.Contains("网络连接失败!", Run($"scene {scene}", touch));
         }
     }
 
