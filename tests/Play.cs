@@ -23,6 +23,7 @@ public abstract class Play
         Scenes.server = $"http://127.0.0.1:{port}/";
         Application.platform = RuntimePlatform.Android;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "program-tests");
+        Directory.CreateDirectory(Application.persistentDataPath);
         ShareSDK.SignIn(null);
         WebCamTexture.picture = null;
         Capture(Host.Start);
