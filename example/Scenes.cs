@@ -38,7 +38,7 @@ public static class Scenes
         {
             ArScene();
             MyTrackPoint target = Spawn<MyTrackPoint>();
-            Spawn<Sddasdas>().canvas = target.canvas.GetComponent<Canvas>();
+            Spawn<VideoScreen>().canvas = target.canvas.GetComponent<Canvas>();
         };
         scenes[SMSSDKLoginScene] = () => Spawn<ShareSDKManager>(typeof(ShareSDK), typeof(SMSSDK));
     }

@@ -65,20 +65,20 @@ public class AppTests : Play
     }
 
     [Fact]
-    public void SddasdasZoomsClosesAndReturns()
+    public void VideoScreenZoomsClosesAndReturns()
     {
         Run($"scene {Scenes.FullScreenArScene}");
-        Get<Sddasdas>().IsZoom = true;
-        Run("call Sddasdas.ChangeScreen");
+        Get<VideoScreen>().IsZoom = true;
+        Run("call VideoScreen.ChangeScreen");
         Assert.Equal(RenderMode.ScreenSpaceOverlay, VideoCanvas.renderMode);
-        Get<Sddasdas>().IsZoom = false;
-        Run("call Sddasdas.ChangeScreen");
+        Get<VideoScreen>().IsZoom = false;
+        Run("call VideoScreen.ChangeScreen");
         Assert.Equal(RenderMode.WorldSpace, VideoCanvas.renderMode);
 
-        Run("call Sddasdas.Close");
+        Run("call VideoScreen.Close");
         Assert.True(Find("m_canvas").GetComponent<Canvas>().enabled);
         Assert.Equal("closed", Video);
-        Run("call Sddasdas.Returning");
+        Run("call VideoScreen.Returning");
         Assert.Equal(1, SceneManager.current);
         Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
     }

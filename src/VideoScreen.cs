@@ -1,9 +1,9 @@
 using UnityEngine;
 using Vuforia;
 
-public class Sddasdas : MonoBehaviour {
+public class VideoScreen : MonoBehaviour {
 
-    public static Sddasdas sddasdas;
+    public static VideoScreen videoScreen;
     public Canvas canvas;
     public Canvas m_canvas;
     public GameObject Return;
@@ -12,7 +12,7 @@ public class Sddasdas : MonoBehaviour {
 	void Start () {
 
         canvas.renderMode = RenderMode.WorldSpace;
-        sddasdas = this;
+        videoScreen = this;
 	}
 
     public void ChangeScreen()
