@@ -6,10 +6,10 @@ public class Logdata : MonoBehaviour {
 	public string stack = string.Empty;
 
 	public static Logdata Init(string o, string s) {
-		Logdata ff = new Logdata ();
-		ff.output = o;
-		ff.stack = s;
-		return ff;
+		Logdata logdata = new Logdata ();
+		logdata.output = o;
+		logdata.stack = s;
+		return logdata;
 	}
 	/// <summary>
 	/// Call only during OnGUI, since GUILayout needs an active layout pass.

@@ -39,8 +39,8 @@ public class PhoneBinding : MonoBehaviour {
 			if (TotalTime > 0) {
 				///赋值到总时长中
 				TotalTime -= Time.deltaTime;
-				int list = (int)TotalTime;
-				Getcode.transform.GetChild (0).GetComponent<Text> ().text = list.ToString () + "s";
+				int seconds = (int)TotalTime;
+				Getcode.transform.GetChild (0).GetComponent<Text> ().text = seconds.ToString () + "s";
 			}else {
 				///还原
 				Getcode.transform.GetChild (0).GetComponent<Text> ().text = "获取验证码";
@@ -94,13 +94,13 @@ public class PhoneBinding : MonoBehaviour {
 	///手机关联
 	public void OnPhoneBinding(string phonebinding,string verify) {
 		HTTPRequest request = new HTTPRequest (new Uri (SMSLogin.sMSLogin.url+""),
-			HTTPMethods.Post, OnChangePasswordRequestFinished);
+			HTTPMethods.Post, OnPhoneBindingRequestFinished);
 		request.AddField ("phonebinding", phonebinding);
 		request.AddField ("verify", verify);
 		request.Send ();
 	}
 
-	private void OnChangePasswordRequestFinished(HTTPRequest request, HTTPResponse response) {
+	private void OnPhoneBindingRequestFinished(HTTPRequest request, HTTPResponse response) {
 		if (response == null) {
 			Utility.MakeToast ("网络连接失败!");
 			return;

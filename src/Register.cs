@@ -45,8 +45,8 @@ public class Register : MonoBehaviour {
 			if (TotalTime > 0) {
 				///赋值到总时长中
 				TotalTime -= Time.deltaTime;
-                int list = (int)TotalTime;
-                Getcode.transform.GetChild(0).GetComponent<Text>().text = list.ToString() + "s";
+                int seconds = (int)TotalTime;
+                Getcode.transform.GetChild(0).GetComponent<Text>().text = seconds.ToString() + "s";
 
             } else {
 				///还原

@@ -98,8 +98,8 @@ public class SMSLogin : MonoBehaviour
             {
                 ///赋值到总时长中
                 TotalTime -= Time.deltaTime;
-                int list = (int)TotalTime;
-                Getcode.transform.GetChild(0).GetComponent<Text>().text = list.ToString() + "s";
+                int seconds = (int)TotalTime;
+                Getcode.transform.GetChild(0).GetComponent<Text>().text = seconds.ToString() + "s";
             }
             else
             {
@@ -157,10 +157,10 @@ public class SMSLogin : MonoBehaviour
     public void OnVerifyLoin()
     {
        
-        OnPasswordLogin(Phone.text,Verify.text);
+        OnCodeLogin(Phone.text,Verify.text);
     }
 
-    public void OnPasswordLogin(string phone, string verify)
+    public void OnCodeLogin(string phone, string verify)
     {
         HTTPRequest request = new HTTPRequest(new Uri(url + "api/user/login"),
             HTTPMethods.Post, OnLoginRequestFinished);

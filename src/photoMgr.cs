@@ -80,7 +80,7 @@ public class photoMgr : MonoBehaviour
     {
         Returnbutton.onClick.AddListener(OnReturnbutton);
 
-        FilesUpLoad.onClick.AddListener(Tiao);
+        FilesUpLoad.onClick.AddListener(OnFilesUpLoad);
         Versions.onClick.AddListener(OnVersions);
         Cookeis.onClick.AddListener(OnCookeis);
         Aboutus.onClick.AddListener(OnAboutus);
@@ -119,7 +119,7 @@ public class photoMgr : MonoBehaviour
             }
         }
     }
-    public void Tiao()
+    public void OnFilesUpLoad()
     {
         SceneManager.LoadScene(7);
     }
