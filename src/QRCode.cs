@@ -41,10 +41,10 @@ public class QRCode : MonoBehaviour {
         //获取摄像头像素数据
         data = webCamTexture.GetPixels32();
         //解码
-        ZXing.Result result = barcodeReader.Decode(data, webCamTexture.width, webCamTexture.height);
+        Result result = barcodeReader.Decode(data, webCamTexture.width, webCamTexture.height);
         if (result != null)
         {
-            UnityEngine.Debug.Log(result.Text);
+            Debug.Log(result.Text);
             System.Uri link;
             if (System.Uri.TryCreate(result.Text, System.UriKind.Absolute, out link)
                 && (link.Scheme == System.Uri.UriSchemeHttp || link.Scheme == System.Uri.UriSchemeHttps))

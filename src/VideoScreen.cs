@@ -29,7 +29,7 @@ public class VideoScreen : MonoBehaviour {
     }
     public void Close()
     {
-        canvas.GetComponent<Canvas>().enabled = false;
+        canvas.enabled = false;
 
         m_canvas.enabled = true;
 

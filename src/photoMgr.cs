@@ -101,7 +101,6 @@ public class photoMgr : MonoBehaviour
 
         if (www.isDone && string.IsNullOrEmpty(www.error))
         {
-            Texture2D tex = www.texture;
             // 显示图片
             this._image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
         }
