@@ -115,7 +115,7 @@ public class MyTrackPoint : MonoBehaviour
     IEnumerator WaitSeconds()
     {
         yield return new WaitForSeconds(0.5f);
-        AVProvideoControl.control._mediaDisplay.color = new Color(1, 1, 1, 1);
+        AVProvideoControl.control._mediaDisplay.color = Color.white;
     }
     public void OnVideoEvent(MediaPlayer mp, MediaPlayerEvent.EventType et, ErrorCode er)
     {
@@ -164,7 +164,7 @@ public class MyTrackPoint : MonoBehaviour
         CloudRecoBehaviour mrb = FindObjectOfType(typeof(CloudRecoBehaviour)) as CloudRecoBehaviour;
         mrb.CloudRecoEnabled = true;
         AVProvideoControl.control._mediaPlayer.Control.CloseVideo();
-        AVProvideoControl.control._mediaDisplay.color = new Color(0, 0, 0, 0);
+        AVProvideoControl.control._mediaDisplay.color = Color.clear;
         AVProvideoControl.control._mediaDisplay.enabled = false;
     }
     public void Returning()

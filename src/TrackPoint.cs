@@ -120,7 +120,7 @@ public class TrackPoint : MonoBehaviour
     IEnumerator WaitSeconds()
     {
         yield return new WaitForSeconds(0.5f);
-        AVProvideoControl.control._mediaDisplay.color = new Color(1, 1, 1, 1);
+        AVProvideoControl.control._mediaDisplay.color = Color.white;
     }
     public void OnVideoEvent(MediaPlayer mp, MediaPlayerEvent.EventType et, ErrorCode er)
     {
@@ -167,7 +167,7 @@ public class TrackPoint : MonoBehaviour
         CloudRecoBehaviour mrb = FindObjectOfType(typeof(CloudRecoBehaviour)) as CloudRecoBehaviour;
         mrb.CloudRecoEnabled = true;
         AVProvideoControl.control._mediaPlayer.Control.CloseVideo();
-        AVProvideoControl.control._mediaDisplay.color = new Color(0, 0, 0, 0);
+        AVProvideoControl.control._mediaDisplay.color = Color.clear;
         AVProvideoControl.control._mediaDisplay.enabled = false;
     }
     public void Returning()

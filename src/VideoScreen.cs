@@ -38,7 +38,7 @@ public class VideoScreen : MonoBehaviour {
         CloudRecoBehaviour mrb = FindObjectOfType(typeof(CloudRecoBehaviour)) as CloudRecoBehaviour;
         mrb.CloudRecoEnabled = true;
         AVProvideoControl.control._mediaPlayer.Control.CloseVideo();
-        AVProvideoControl.control._mediaDisplay.color = new Color(0, 0, 0, 0);
+        AVProvideoControl.control._mediaDisplay.color = Color.clear;
         AVProvideoControl.control._mediaDisplay.enabled = false;
     }
     public void Returning()

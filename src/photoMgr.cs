@@ -102,7 +102,7 @@ public class photoMgr : MonoBehaviour
         if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             // 显示图片
-            this._image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            this._image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
         }
     }
     // Update is called once per frame
@@ -175,7 +175,7 @@ public class photoMgr : MonoBehaviour
 		WWW www = new WWW ("file://" + Application.persistentDataPath + "/" + name);
 		yield return www;
 		if (www.error == null && www.isDone) {
-            _image.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+            _image.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), Vector2.zero);
 		} else {
 			Debug.LogError ("LoadImage>>>www.error:" + www.error);
 		}

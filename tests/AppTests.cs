@@ -26,7 +26,7 @@ public class AppTests : Play
         Assert.Equal(0, Display.color.a);
         Assert.Equal("playing", Video);
         Run("wait 0.5");
-        Assert.Equal(new Color(1, 1, 1, 1), Display.color);
+        Assert.Equal(Color.white, Display.color);
 
         Run("call OnBecameInvisible");
         Assert.Equal(RenderMode.ScreenSpaceOverlay, VideoCanvas.renderMode);
@@ -37,7 +37,7 @@ public class AppTests : Play
         Assert.False(Find("Close").activeSelf);
         Assert.Equal("closed", Video);
         Assert.False(Display.enabled);
-        Assert.Equal(new Color(0, 0, 0, 0), Display.color);
+        Assert.Equal(Color.clear, Display.color);
         Assert.True(Get<CloudRecoBehaviour>().CloudRecoEnabled);
         Run("call Returning");
         Assert.Equal(1, SceneManager.current);
